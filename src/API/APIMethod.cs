@@ -1,0 +1,8 @@
+namespace DRAVETIA.API
+{
+    public enum APIMethod
+    {
+        GET,
+        POST
+    }
+}

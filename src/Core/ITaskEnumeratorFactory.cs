@@ -1,0 +1,9 @@
+namespace DRAVETIA.Core
+{
+	public interface ITaskEnumeratorFactory {
+
+		TaskEnumerator GetTaskEnumerator();
+
+	}
+
+}
