@@ -145,6 +145,7 @@ namespace DRAVETIA
             if (dictionarySettings != null)
             {
                 settings.LoadSettings(dictionarySettings);
+                SDKEvents.TriggerOnSettingsLoad();
                 Logger.LogDebug("ConfigurationManager.UpdateUserSettings: Actual settings are:\n" + settings.LogSettings());
             }
             else

@@ -4,7 +4,7 @@ namespace DRAVETIA
     {
         public static void CreateError(int code, string message)
         {
-
+            new Event.Internal.EventErrorCreated().SetCode(code).SetMessage(message).SetSeverity(Event.Internal.EventErrorCreated.Severity.ERROR).Send();
         }
     }
 }

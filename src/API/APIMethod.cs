@@ -1,8 +1,14 @@
+using DRAVETIA.Core.Extensions;
+using UnityEngine;
+
 namespace DRAVETIA.API
 {
     public enum APIMethod
     {
-        GET,
-        POST
+        GET = 0,
+        POST,
+        PUT,
+        DELETE
     }
+
 }

@@ -86,6 +86,7 @@ namespace DRAVETIA.Core
 			{
 				queue.Clear();
 				Prefs.DeleteAll();
+				Prefs.Save(true);
 			}
 		}
 
