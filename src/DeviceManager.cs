@@ -24,7 +24,7 @@ namespace DRAVETIA
                 case REPR_DEVICE_IDENTIFIERS:
                     return new Dictionary<string, object>
                     {
-                        { DeviceIdentifier.FR_GUID.ToLowercase(), CytaTo.Instance.GetCytaToGlobalGuid() }
+                        { DeviceIdentifier.FR_GUID.ToString(), CytaTo.Instance.GetCytaToGlobalGuid() }
                     };
                 case REPR_DEVICE_DETAILS:
                     return new Dictionary<string, object>

@@ -178,8 +178,8 @@ public class JobTests
         var purchase = sdk.Events("purchase").Last();
         Assert.Equal(2, purchase.GetProperty("version").GetInt32());
         string guid = Cytato.GetCytaToGlobalGuid();
-        Assert.Equal(guid, purchase.GetProperty("params").GetProperty("device_identifiers").GetProperty("fr_guid").GetString());
-        Assert.Equal(guid, purchase.GetProperty("params").GetProperty("user_credentials").GetProperty("fr_guid").GetString());
+        Assert.Equal(guid, purchase.GetProperty("params").GetProperty("device_identifiers").GetProperty("FR_GUID").GetString());
+        Assert.Equal(guid, purchase.GetProperty("params").GetProperty("user_credentials").GetProperty("FR_GUID").GetString());
         var error = sdk.Events("errorCreated").Last().GetProperty("params");
         Assert.Equal((42, "boom", "error"), (error.GetProperty("code").GetInt32(), error.GetProperty("message").GetString(), error.GetProperty("severity").GetString()));
         Assert.NotEmpty(sdk.Events("beacon"));

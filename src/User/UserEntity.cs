@@ -44,7 +44,7 @@ namespace DRAVETIA.User
             }
             return new Dictionary<string, object>(socialIds)
             {
-                { DeviceIdentifier.FR_GUID.ToLowercase(), CytaTo.Instance.GetCytaToGlobalGuid() },
+                { DeviceIdentifier.FR_GUID.ToString(), CytaTo.Instance.GetCytaToGlobalGuid() },
                 { REPR_FR_USER_ID, UserId }
             };
         }

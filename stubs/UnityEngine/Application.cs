@@ -47,7 +47,7 @@ namespace UnityEngine
         /// <summary>
         /// How the device reaches the internet; this machine is on a local network.
         /// </summary>
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
         /// <summary>
         /// The platform the host runs on.
