@@ -42,8 +42,8 @@ public sealed class Sdk : IDisposable
         SDKEvents.OnInit += Inits.Add;
         SDKEvents.OnSessionStart += Sessions.Add;
         SDKEvents.OnSettingsLoad += () => SettingsLoads++;
-        Start();
         LeaderboardAPI.ClearSavedScores();
+        Start();
     }
 
     public RouteServer Server { get; }

@@ -100,7 +100,7 @@ namespace DRAVETIA.Leaderboard {
 		/// <summary>
 		/// Game Key property.
 		/// </summary>
-		private static string GameKey = SingletonBehaviour<CytaTo>.Instance.GameKey;
+		private static string GameKey => SingletonBehaviour<CytaTo>.Instance.GameKey;
 
 		/// <summary>
 		/// The saved scores queue.
