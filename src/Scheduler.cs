@@ -9,10 +9,12 @@ namespace DRAVETIA
     {
         private List<ScheduleController> scheduleControllers;
 
+        private Coroutine executer;
+
         internal Scheduler()
         {
             scheduleControllers = new List<ScheduleController>();
-            CytaTo.Instance.StartCoroutine(ScheduleExecuter());
+            executer = CytaTo.Instance.StartCoroutine(ScheduleExecuter());
         }
 
         //Controlls
@@ -20,7 +22,7 @@ namespace DRAVETIA
 
         public void Dispose()
         {
-            CytaTo.Instance.StopCoroutine(ScheduleExecuter());
+            CytaTo.Instance.StopCoroutine(executer);
             Executing = false;
 
             for (int i = 0; i < scheduleControllers.Count; i++)
@@ -117,7 +119,7 @@ namespace DRAVETIA
             {
                 yield return new WaitForSecondsRealtime(1.0f);
 
-                foreach (ScheduleController schedule in scheduleControllers)
+                foreach (ScheduleController schedule in scheduleControllers.ToArray())
                 {
                     if (!schedule.Disposed)
                     {
@@ -152,7 +154,10 @@ namespace DRAVETIA
         private IEnumerator DelayMethodExecutionAndSchedule(ScheduleMethod delayedMethod, int delaySeconds)
         {
             yield return new WaitForSecondsRealtime(delaySeconds);
-            InitiateAndScheduleMethod(delayedMethod);
+            if (!IsScheduled(delayedMethod.method))
+            {
+                InitiateAndScheduleMethod(delayedMethod);
+            }
         }
 
         private void InitiateAndScheduleMethod(ScheduleMethod methodToSchedule)
@@ -176,7 +181,7 @@ namespace DRAVETIA
         {
             foreach (ScheduleController scheduledController in scheduleControllers)
             {
-                if (scheduledController.ScheduleMethod.method?.Method.Name == method.Method.Name)
+                if (scheduledController.ScheduleMethod.method == method)
                 {
                     return scheduledController;
                 }

@@ -105,6 +105,9 @@ public class JobTests
         Assert.Equal((3L, 1500L), (board.Data.CurrentUser.Position, board.Data.CurrentUser.TotalScore));
         Assert.EndsWith("?fr_user_id=u-42&game_key=" + Sdk.GameKey, sdk.Received("/leaderboard/score/1").Last().PathAndQuery);
 
+        Await<APIResponse<LeaderboardScoreResult, string>>(done => LeaderboardAPI.GetLeaderboard(1, "Ada & Grace", r => done(r)));
+        Assert.EndsWith("?fr_user_id=Ada%20%26%20Grace&game_key=" + Sdk.GameKey, sdk.Received("/leaderboard/score/1").Last().PathAndQuery);
+
         var missing = Await<APIResponse<LeaderboardScoreResult, string>>(done => LeaderboardAPI.GetLeaderboard(9, "u-42", r => done(r)));
         Assert.Equal((true, 404L), (missing.IsError, missing.Code));
 
@@ -130,7 +133,10 @@ public class JobTests
 
         sdk.ResetRoutes();
         int puts = sdk.Received("/leaderboard/score/1").Count;
-        Await<APIResponse<LeaderboardConfigList, string>>(done => LeaderboardAPI.GetAvailableLeaderboards(r => done(r)));
+        var lists = new List<APIResponse<LeaderboardConfigList, string>>();
+        Cytato.StartCoroutine(LeaderboardAPI.GetAvailableLeaderboards(r => lists.Add(r)));
+        Cytato.StartCoroutine(LeaderboardAPI.GetAvailableLeaderboards(r => lists.Add(r)));
+        Assert.True(Sdk.RunUntil(() => lists.Count == 2));
         var sent = sdk.Received("/leaderboard/score/1").Skip(puts).Select(r => r.Body).ToList();
         Assert.Equal(2, sent.Count);
         Assert.Contains("\"score\":100", sent[0]);

@@ -63,5 +63,27 @@ public class StorageTests
 
         restarted.Clear();
         Assert.Equal(0, new FileQueue<LeaderboardScoreUpdate>("test").Count);
+
+        // Saved while another thread enqueues.
+        for (int i = 0; i < 2000; i++)
+        {
+            restarted.Enqueue(first);
+        }
+        var filler = Task.Run(() =>
+        {
+            for (int i = 0; i < 100; i++)
+            {
+                restarted.Enqueue(first);
+                Thread.Sleep(1);
+            }
+        });
+        while (!filler.IsCompleted)
+        {
+            restarted.Save();
+            Thread.Sleep(1);
+        }
+        restarted.Save();
+        Assert.Equal(2100, new FileQueue<LeaderboardScoreUpdate>("test").Count);
+        restarted.Clear();
     }
 }

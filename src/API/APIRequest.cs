@@ -135,7 +135,7 @@ namespace DRAVETIA.API
                 int paramCount = 0;
                 foreach (var param in Parameters)
                 {
-                    url += string.Format(PARAMS_FORMAT, param.Key, param.Value);
+                    url += string.Format(PARAMS_FORMAT, Uri.EscapeDataString(param.Key), Uri.EscapeDataString(param.Value ?? string.Empty));
 
                     if (++paramCount < Parameters.Count)
                     {

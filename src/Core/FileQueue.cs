@@ -36,7 +36,7 @@ namespace DRAVETIA.Core
 
 			var q = Prefs.GetString(KEY_LIST, "[]").JsonDeserialize<List<object>>();
 
-			if (q.Count > 0)
+			if (q?.Count > 0)
 			{
 				foreach (Dictionary<string, object> item in q)
 				{
@@ -92,13 +92,16 @@ namespace DRAVETIA.Core
 
 		public void Save()
 		{
-			StringBuilder sb = new StringBuilder("");
-			foreach (T obj in queue)
+			lock (queueLock)
 			{
-				sb.Append(obj.ToJson() + ",");
+				StringBuilder sb = new StringBuilder("");
+				foreach (T obj in queue)
+				{
+					sb.Append(obj.ToJson() + ",");
+				}
+				Prefs.SetString(KEY_LIST, "[" + sb.ToString(0, sb.Length == 0 ? 0 : sb.Length - 1) + "]");
+				Prefs.Save(true);
 			}
-			Prefs.SetString(KEY_LIST, "[" + sb.ToString(0, sb.Length == 0 ? 0 : sb.Length - 1) + "]");
-			Prefs.Save(true);
 		}
 	}
 }

@@ -299,7 +299,7 @@ namespace DRAVETIA.Leaderboard {
 		/// </summary>
 		/// <returns>The scores batch.</returns>
 		private static IEnumerator SendScoresBatch () {
-			if ( ( SendingScores ) && ( queueScore.Count == 0 ) ) {
+			if ( ( SendingScores ) || ( queueScore.Count == 0 ) ) {
 				yield break;
 			}
 			SendingScores = true;
@@ -326,7 +326,7 @@ namespace DRAVETIA.Leaderboard {
 				yield return new WaitUntil ( () => { return task.Finished; } );
 
 				if ( apiResponse.IsError ) {
-					yield break;
+					break;
 				}
 
 				long code = apiResponse.Code;
@@ -347,7 +347,7 @@ namespace DRAVETIA.Leaderboard {
 				}
 			}
 
-			//Only save once we finish all the queue
+			//Only save once we finish or stop sending the queue
 			SendingScores = false;
 			queueScore.Save ();
 		}

@@ -169,8 +169,10 @@ namespace DRAVETIA.Leaderboard {
                 Id = dictionary.GetValueOrDefault<long> ( KEY_ID );
                 Name = dictionary.GetValueOrDefault<string> ( KEY_NAME );
                 ScoreType = dictionary.GetValueOrDefault<string> ( KEY_SCORE_TYPE );
-                ClosingDate = DateTime.ParseExact ( dictionary.GetValueOrDefault<string> ( KEY_CLOSING_DATE ), DATETIME_FORMAT, CultureInfo.InvariantCulture );
-                OpeningDate = DateTime.ParseExact ( dictionary.GetValueOrDefault<string> ( KEY_OPENING_DATE ), DATETIME_FORMAT, CultureInfo.InvariantCulture );
+                string closingDate = dictionary.GetValueOrDefault<string> ( KEY_CLOSING_DATE );
+                string openingDate = dictionary.GetValueOrDefault<string> ( KEY_OPENING_DATE );
+                ClosingDate = closingDate == null ? default ( DateTime ) : DateTime.ParseExact ( closingDate, DATETIME_FORMAT, CultureInfo.InvariantCulture );
+                OpeningDate = openingDate == null ? default ( DateTime ) : DateTime.ParseExact ( openingDate, DATETIME_FORMAT, CultureInfo.InvariantCulture );
                 Properties = new LeaderboardConfigProperties ().FromDictionary ( dictionary.GetValueOrDefault<Dictionary<string, object>> ( KEY_PROPERTIES ) );
                 Status = dictionary.GetValueOrDefault<string> ( KEY_STATUS ).ToUpperInvariant ().GetEnumFromString<LeaderboardStatus> ();
             }
@@ -183,12 +185,12 @@ namespace DRAVETIA.Leaderboard {
 		/// <returns>The dictionary representation.</returns>
 		public override IDictionary<string, object> ToDictionary () {
             IDictionary<string, object> dictionary = base.ToDictionary ();
-            dictionary.Add ( KEY_CLOSING_DATE, ClosingDate.ToString ( DATETIME_FORMAT ) );
+            dictionary.Add ( KEY_CLOSING_DATE, ClosingDate.ToString ( DATETIME_FORMAT, CultureInfo.InvariantCulture ) );
             dictionary.Add ( KEY_CONFIG_ID, ConfigId );
             dictionary.Add ( KEY_DATA, Data );
             dictionary.Add ( KEY_ID, Id );
             dictionary.Add ( KEY_NAME, Name );
-            dictionary.Add ( KEY_OPENING_DATE, OpeningDate.ToString ( DATETIME_FORMAT ) );
+            dictionary.Add ( KEY_OPENING_DATE, OpeningDate.ToString ( DATETIME_FORMAT, CultureInfo.InvariantCulture ) );
             dictionary.Add ( KEY_PROPERTIES, Properties.ToDictionary () );
             dictionary.Add ( KEY_SCORE_TYPE, ScoreType.ToString ().ToLowerInvariant () );
             dictionary.Add ( KEY_STATUS, Status.ToString ().ToLowerInvariant () );

@@ -64,8 +64,10 @@ namespace DRAVETIA.Leaderboard
 			result.Add (KEY_CURRENT_USER, (CurrentUser != null ? CurrentUser.ToDictionary () : null));
 
 			var userList = new List < IDictionary < string, object >> ();
-			foreach (var user in UserList) {
-				userList.Add (user.ToDictionary ());
+			if (UserList != null) {
+				foreach (var user in UserList) {
+					userList.Add (user.ToDictionary ());
+				}
 			}
 			result.Add (KEY_USER_LIST, userList);
 

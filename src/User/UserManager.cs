@@ -59,9 +59,9 @@ namespace DRAVETIA.User
                         try
                         {
                             var deserialize = Json.Deserialize(apiResponse.Data) as Dictionary<string, object>;
-                            if (deserialize.ContainsKey("fr_user_id"))
+                            if (deserialize?.ContainsKey("fr_user_id") == true)
                             {
-                                string frUserId = (string)deserialize["fr_user_id"];
+                                string frUserId = deserialize["fr_user_id"] as string;
                                 if (!string.IsNullOrEmpty(frUserId) && UserEntity.UserId != frUserId)
                                 {
                                     UserEntity.UpdateUserId(frUserId);
@@ -76,7 +76,7 @@ namespace DRAVETIA.User
                     }
                     else
                     {
-                        callback(apiResponse.Data);
+                        callback(apiResponse.Error);
                     }
                 }
             );
