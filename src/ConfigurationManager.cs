@@ -85,11 +85,10 @@ namespace DRAVETIA
             {
                 IsDowloading = true;
 
-                string connectionString = "" + Utils.FormatURI("{host}/config", settings.SettingsServerURL)
+                string connectionString = Utils.FormatURI("{host}/config", settings.SettingsServerURL)
                                           + "/" + CytaTo.Instance.GameKey
                                           + "?ts=" + CytaTo.ClientTimestamp().ToUnixFormatInt32()
-                                          + "&frguid=" + CytaTo.Instance.GetCytaToGlobalGuid()
-                                          + "";
+                                          + "&frguid=" + CytaTo.Instance.GetCytaToGlobalGuid();
 
                 Logger.LogDebug("ConfigurationManager.GetSettingsFromServer:  Downloading settings from server.\nThe connection string was: " + connectionString);
 

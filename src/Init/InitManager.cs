@@ -30,8 +30,7 @@ namespace DRAVETIA.Init
 
                         if (resDict != null)
                         {
-                            var initEntity = new InitEntity();
-                            SDKEvents.TriggerOnInit(initEntity.FromJson(apiResponse.Data));
+                            SDKEvents.TriggerOnInit(new InitEntity().FromJson(apiResponse.Data));
                         }
                     }
                     catch (Exception ex)

@@ -23,7 +23,7 @@ namespace DRAVETIA.Leaderboard
 		public override LeaderboardScore FromDictionary (IDictionary<string,object> dictionary)
 		{
 			if (dictionary == null)
-				return (LeaderboardScore)this;
+				return this;
 
 			TotalScore 		= (long)dictionary.GetValueOrDefault<double> (KEY_TOTAL_SCORE);
 			Position 		= dictionary.GetValueOrDefault<long> (KEY_POSITION);

@@ -28,7 +28,7 @@ namespace DRAVETIA.Leaderboard
 		public override LeaderboardScoreUpdate FromDictionary (IDictionary<string,object> dictionary)
 		{
 			if (dictionary == null)
-				return (LeaderboardScoreUpdate)this;
+				return this;
 
 			LeaderboardId 	= dictionary.GetValueOrDefault<long> (KEY_LEADERBOARD_ID);
 			Score 			= dictionary.GetValueOrDefault<long> (KEY_SCORE);

@@ -19,7 +19,7 @@ namespace DRAVETIA.Event.Internal
 
         internal EventErrorCreated SetSeverity(Severity severity)
         {
-            AddParam(REPR_SEVERITY, "" + severity.ToString().ToLower());
+            AddParam(REPR_SEVERITY, severity.ToString().ToLower());
             return this;
         }
 
