@@ -114,7 +114,7 @@ namespace DRAVETIA
                                 case 404:
                                     Logger.LogError("Server Error Code: 404. Not Found.");
                                     break;
-                                case 1001:
+                                case Network.INVALID_URL_CODE:
                                     Logger.LogError("Server Error Code: 1001. Invalid URL.");
                                     break;
                                 default:

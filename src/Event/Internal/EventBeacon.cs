@@ -4,7 +4,7 @@ namespace DRAVETIA.Event.Internal
 {
     internal class EventBeacon : EventEntity<EventBeacon>
     {
-        internal EventBeacon() : base("beacon")
+        internal EventBeacon() : base(EventName.BEACON)
         {
             AddParam(REPR_DEVICE_IDENTIFIERS, CytaTo.Instance.DeviceManager.DeviceEntity.GetParam(REPR_DEVICE_IDENTIFIERS));
             AddParam(REPR_USER_CREDENTIALS, CytaTo.Instance.UserManager.UserEntity.GetParam(REPR_USER_CREDENTIALS));

@@ -4,7 +4,7 @@ namespace DRAVETIA.Event.Internal
 {
     internal class EventErrorCreated : EventEntity<EventErrorCreated>
     {
-        internal EventErrorCreated() : base("errorCreated")
+        internal EventErrorCreated() : base(EventName.ERROR_CREATED)
         {
             AddParam(REPR_SERVICE, "FRUnitySDK");
         }

@@ -4,7 +4,7 @@ namespace DRAVETIA.Event.Internal
 {
     internal class EventSdkStarted : EventEntity<EventSdkStarted>
     {
-        internal EventSdkStarted() : base("sdkStarted") { }
+        internal EventSdkStarted() : base(EventName.SDK_STARTED) { }
 
         protected override int Version => EVENT_VERSION;
 
@@ -13,7 +13,7 @@ namespace DRAVETIA.Event.Internal
 
     internal class EventSdkStopped : EventEntity<EventSdkStopped>
     {
-        internal EventSdkStopped() : base("sdkStopped") { }
+        internal EventSdkStopped() : base(EventName.SDK_STOPPED) { }
 
         protected override int Version => EVENT_VERSION;
 
@@ -22,7 +22,7 @@ namespace DRAVETIA.Event.Internal
 
     internal class EventSdkPaused : EventEntity<EventSdkPaused>
     {
-        internal EventSdkPaused(bool paused) : base("sdkPaused")
+        internal EventSdkPaused(bool paused) : base(EventName.SDK_PAUSED)
         {
             AddParam(REPR_PAUSED, paused);
         }
