@@ -58,15 +58,7 @@ namespace DRAVETIA.User
                     {
                         try
                         {
-                            var deserialize = Json.Deserialize(apiResponse.Data) as Dictionary<string, object>;
-                            if (deserialize?.ContainsKey("fr_user_id") == true)
-                            {
-                                string frUserId = deserialize["fr_user_id"] as string;
-                                if (!string.IsNullOrEmpty(frUserId) && UserEntity.UserId != frUserId)
-                                {
-                                    UserEntity.UpdateUserId(frUserId);
-                                }
-                            }
+                            UpdateUserId(apiResponse.Data);
                             callback(apiResponse.Data);
                         }
                         catch (Exception e)
@@ -84,11 +76,11 @@ namespace DRAVETIA.User
 
         private void UpdateUserId(string jsonData)
         {
-            var json = (Dictionary<string, object>)Json.Deserialize(jsonData);
+            var json = Json.Deserialize(jsonData) as Dictionary<string, object>;
 
             if (json?.ContainsKey("fr_user_id") == true)
             {
-                string frUserId = (string)json["fr_user_id"];
+                string frUserId = json["fr_user_id"] as string;
                 if (!string.IsNullOrEmpty(frUserId) && UserEntity.UserId != frUserId)
                 {
                     UserEntity.UpdateUserId(frUserId);
